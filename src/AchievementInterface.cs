@@ -14,6 +14,6 @@ public class AchievementInterface : MonoBehaviour
     }
     public void ActivateAchievement(string achievementName)
     {
-        //nothing here
+        AchievementService.Unlock(achievementName);
     }
 }

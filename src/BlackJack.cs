@@ -55,7 +55,7 @@ public class BlackJack : MonoBehaviour
     public bool resetting = false;
 
     [HideInInspector]
-    public bool canContinue = true;
+    public bool canContinue = false;
 
     [HideInInspector]
     public bool inShop = false;
@@ -900,6 +900,7 @@ public class BlackJack : MonoBehaviour
             // Defeating the fourteenth dealer ends the run instead of opening the shop.
             if(round == 14)
             {
+                Jukebox.instance.songNumber = -1;
                 Jukebox.instance.PlaySong("Triumph");
                 canContinue = false;
                 SceneControl.instance.SwapScene("End");

@@ -28,6 +28,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// For the start: every component of type T on an active object.
+        /// </summary>
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            return Engine.Active<T>().ToArray();
+        }
+
+        /// <summary>
         /// Removes a GameObject and everything under it from the scene, or a component from its
         /// object.
         /// </summary>
