@@ -385,9 +385,10 @@ public class GameScene
     }
 
     /// <summary>
-    /// Runs the frames at 60 a second, and writes each line of the view that changes as it changes.
+    /// Runs the frames at 60 a second, and writes each line of the view that changes as it changes
+    /// (the tests pass no writer).
     /// </summary>
-    void Run(float seconds, StringBuilder changes)
+    public void Run(float seconds, StringBuilder changes = null)
     {
         for(int frame = 0; frame < seconds * 60 && !Application.quitting; frame++)
         {
