@@ -26,7 +26,6 @@ public class GameScene
     public ChipBurst chipBurst;
     public CurtainControl curtainControl;
     public Rotate spinner;
-    public CheckValues checkValues;
 
     /// <summary>
     /// Each command's object, which must be on the screen, and what its click does.
@@ -46,7 +45,7 @@ public class GameScene
         AchievementService.unlocked.Clear();
         GameScene scene = new GameScene();
         scene.Create();
-        scene.Run(1f, null);
+        scene.Run(1f);
         scene.lastView = scene.ViewName();
         scene.lastLines = scene.Lines();
         return scene;
@@ -159,7 +158,7 @@ public class GameScene
 
         paletteControl.paletteName = Text("paletteName", menu);
 
-        checkValues = Child("CameraSize", menu).AddComponent<CheckValues>();
+        CheckValues checkValues = Child("CameraSize", menu).AddComponent<CheckValues>();
         checkValues.cam = sceneControl.sceneDict["Menu"].camera;
         checkValues.text = Text("cameraSize", checkValues.gameObject);
 

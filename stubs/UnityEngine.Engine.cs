@@ -217,11 +217,6 @@ namespace UnityEngine
         internal static double now;
 
         public static float deltaTime;
-
-        public static float time
-        {
-            get { return (float)now; }
-        }
     }
 
     public enum KeyCode

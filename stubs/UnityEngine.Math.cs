@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine, so that the game's scripts run without it: vectors, rotations,
 // colours, Mathf and Random.
 using System;
+using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -82,11 +84,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
-        }
     }
 
     /// <summary>
@@ -144,7 +141,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return "RGBA(" + r.ToString("0.00") + ", " + g.ToString("0.00") + ", " + b.ToString("0.00") + ", " + a.ToString("0.00") + ")";
+            return "RGBA(" + string.Join(", ", new[] { r, g, b, a }.Select(c => c.ToString("0.00", CultureInfo.InvariantCulture))) + ")";
         }
     }
 
