@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine, so that the game's scripts run without it: objects, components,
 // transforms and prefabs. Nothing is drawn; the engine itself is not rebuilt.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
