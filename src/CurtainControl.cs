@@ -14,19 +14,24 @@ public class CurtainControl : MonoBehaviour
 
     private bool curtainsOpen = true;
 
+    private Coroutine curtainCoroutine;
+
     private void Awake()
     {
         instance = this;
     }
 
     /// <summary>
-    /// A coroutine already running reads curtainsOpen every frame, so it turns to the new
-    /// direction.
+    /// A slide still running is stopped wherever it had got to, and the new one replaces it.
     /// </summary>
     public void ToggleCurtains(bool open, float time)
     {
         curtainsOpen = open;
-        StartCoroutine(CurtainOpening(time));
+        if(curtainCoroutine != null)
+        {
+            StopCoroutine(curtainCoroutine);
+        }
+        curtainCoroutine = StartCoroutine(CurtainOpening(time));
     }
 
     public IEnumerator CurtainOpening(float time)
