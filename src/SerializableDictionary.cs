@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using UnityEngine;
@@ -143,5 +144,39 @@ public class SerializableDictionary<TKey, TValue> : SerializableDictionaryBase<T
     protected override void SetValue(TValue[] storage, int i, TValue value)
     {
         storage[i] = value;
+    }
+}
+
+[Serializable]
+public abstract class SerializableHashSetBase
+{
+    public abstract class Storage {}
+
+    /// <summary>
+    /// Marking the subclass Serializable lets the set be serialized as a field.
+    /// </summary>
+    [Serializable]
+    protected class HashSet<TValue> : System.Collections.Generic.HashSet<TValue>
+    {
+        public HashSet ()
+        {
+        }
+
+        /// <summary>
+        /// The runtime calls this constructor when deserializing through ISerializable. A derived
+        /// set needs it to be rebuilt.
+        /// </summary>
+        public HashSet (System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base (info, context)
+        {
+        }
+    }
+}
+
+public static class SerializableDictionary
+{
+    [Serializable]
+    public class Storage<T> : SerializableDictionaryBase.Storage
+    {
+        public T data;
     }
 }
