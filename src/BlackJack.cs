@@ -132,14 +132,14 @@ public class BlackJack : MonoBehaviour
         {
             // Removes up to 10 cards whose first value is 2 through 6, scanning from the end so
             // RemoveAt does not shift cards not yet visited.
-            int i = 10;
-            for(int j = deck.deck.Count - 1; j > -1 && i > 0; j--)
+            int cardsToRemove = 10;
+            for(int j = deck.deck.Count - 1; j > -1 && cardsToRemove > 0; j--)
             {
-                int l = deck.deck[j].cardValues[0];
-                if(l > 1 && l < 7)
+                int firstValue = deck.deck[j].cardValues[0];
+                if(firstValue > 1 && firstValue < 7)
                 {
                     deck.deck.RemoveAt(j);
-                    i--;
+                    cardsToRemove--;
                 }
             }
         }
@@ -393,10 +393,10 @@ public class BlackJack : MonoBehaviour
         while(nextCard is ShuffleCard)
         {
             shuffle = true;
-            GameObject ShuffleCard = cardSpawner.SpawnCard(new Vector3(7, 3.5f, 5), nextCard);
-            ShuffleCard.transform.localScale = Vector3.one * 3f;
-            ShuffleCard.transform.rotation = Quaternion.identity;
-            iTween.MoveTo(ShuffleCard, iTween.Hash("path", new Vector3[]{ new Vector3(7, 3.5f, 5), new Vector3(0, 0, 5), new Vector3(0, 0, 5), new Vector3(-8, 4, 5)}, "time", 5.0f));
+            GameObject shuffleCard = cardSpawner.SpawnCard(new Vector3(7, 3.5f, 5), nextCard);
+            shuffleCard.transform.localScale = Vector3.one * 3f;
+            shuffleCard.transform.rotation = Quaternion.identity;
+            iTween.MoveTo(shuffleCard, iTween.Hash("path", new Vector3[]{ new Vector3(7, 3.5f, 5), new Vector3(0, 0, 5), new Vector3(0, 0, 5), new Vector3(-8, 4, 5)}, "time", 5.0f));
             if (deck.deck.Count > 0)
             {
                 nextCard = deck.DrawCard(faceUp);
@@ -535,12 +535,12 @@ public class BlackJack : MonoBehaviour
         playerHands[currentHand].HandWager *= 2;
         DrawToHand(playerHands[currentHand], deck, true, playerHighest, GetHero());
         playerHands[currentHand].UpdateText(HandValueToString(playerHands[currentHand].DetermineHandValue(false, playerHighest), playerHighest, playerHands[currentHand].cards.Count, playerHands[currentHand].cards.Count > 4 && Shop.instance.CheckSkill(Shop.Skills.FIVE_CARD_CHARLIE), true));
-        bool doublesDont = !Shop.instance.CheckSkill(Shop.Skills.DOUBLES_DONT_STAY);
+        bool stayAfterDouble = !Shop.instance.CheckSkill(Shop.Skills.DOUBLES_DONT_STAY);
         // A double also ends the turn at exactly the limit, not only on bust; DOUBLES_DONT_STAY
         // lets the player keep acting otherwise.
         bool bust = playerHands[currentHand].DetermineHandValue(false, playerHighest)[0] >= playerHighest;
         SetSelectorVisibility();
-        if(doublesDont || bust)
+        if(stayAfterDouble || bust)
         {
             Stay();
         }
@@ -700,13 +700,13 @@ public class BlackJack : MonoBehaviour
         }
         yield return new WaitForSeconds(0.3f);
 
-        // With BUST_PUSH and every player hand busted, the dealer draws nothing.
-        bool isVillain = !Shop.instance.CheckSkill(Shop.Skills.BUST_PUSH);
-        foreach(Hand i in playerHands)
+        // Without BUST_PUSH and with every player hand busted, the dealer draws nothing.
+        bool skipDealerDraw = !Shop.instance.CheckSkill(Shop.Skills.BUST_PUSH);
+        foreach(Hand h in playerHands)
         {
-            if(i.DetermineHandValue(false, playerHighest)[0] <= playerHighest)
+            if(h.DetermineHandValue(false, playerHighest)[0] <= playerHighest)
             {
-                isVillain = false;
+                skipDealerDraw = false;
             }
         }
 
@@ -736,7 +736,7 @@ public class BlackJack : MonoBehaviour
         {
             // The last entry of the value list is compared with the target, so the dealer stands
             // based on that value.
-            while (currentValues[currentValues.Count-1] < DealerTarget && !isVillain)
+            while (currentValues[currentValues.Count-1] < DealerTarget && !skipDealerDraw)
             {
                 bool drawn = DrawToHand(dealerHands[dealerCurrentHand], deck, true, 21, GetDealerVillain());
                 yield return new WaitForSeconds(0.3f);
@@ -769,16 +769,16 @@ public class BlackJack : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
 
         // Get all dealer hand values
-        List<int> valueCount = new List<int>();
-        foreach(Hand i in dealerHands)
+        List<int> dealerValues = new List<int>();
+        foreach(Hand h in dealerHands)
         {
-            valueCount.Add(i.DetermineHandValue(true, 21)[0]);
+            dealerValues.Add(h.DetermineHandValue(true, 21)[0]);
         }
         // Get all player hand values
-        List<int> playerValueCount = new List<int>();
-        foreach(Hand i in playerHands)
+        List<int> playerValues = new List<int>();
+        foreach(Hand h in playerHands)
         {
-            playerValueCount.Add(i.DetermineHandValue(true, playerHighest)[0]);
+            playerValues.Add(h.DetermineHandValue(true, playerHighest)[0]);
         }
 
         //Determine win/loss
@@ -786,21 +786,21 @@ public class BlackJack : MonoBehaviour
         int losses = 0;
 
         int refund = 0;
-        foreach(Hand i in playerHands)
+        foreach(Hand h in playerHands)
         {
             // Each player hand's wager counts once per dealer hand, as every pair of hands is
             // settled below.
-            refund += i.HandWager * dealerHands.Count;
+            refund += h.HandWager * dealerHands.Count;
         }
-        for(int j = 0; j < valueCount.Count; j++)
+        for(int j = 0; j < dealerValues.Count; j++)
         {
-            for(int i = 0; i < playerValueCount.Count; i++)
+            for(int i = 0; i < playerValues.Count; i++)
             {
-                bool dealerBust = valueCount[j] > 21;
-                bool playerBust = playerValueCount[i] > playerHighest;
-                bool dealerBlackjack = valueCount[j] == 21 && dealerHands[j].cards.Count == 2;
-                bool playerBlackjack = (playerValueCount[i] == 21 || (playerHighest == 22 && playerValueCount[i] == 22)) && playerHands[i].cards.Count == 2;
-                bool playerCharlie = playerValueCount[i] <= 21 && Shop.instance.CheckSkill(Shop.Skills.FIVE_CARD_CHARLIE) && !(playerHands[i].cards.Count < 5);
+                bool dealerBust = dealerValues[j] > 21;
+                bool playerBust = playerValues[i] > playerHighest;
+                bool dealerBlackjack = dealerValues[j] == 21 && dealerHands[j].cards.Count == 2;
+                bool playerBlackjack = (playerValues[i] == 21 || (playerHighest == 22 && playerValues[i] == 22)) && playerHands[i].cards.Count == 2;
+                bool playerCharlie = playerValues[i] <= 21 && Shop.instance.CheckSkill(Shop.Skills.FIVE_CARD_CHARLIE) && !(playerHands[i].cards.Count < 5);
                 int handWager = playerHands[i].HandWager;
 
                 // Blackjack pays 2.5 times the stake back; a charlie blackjack also beats a dealer
@@ -815,11 +815,11 @@ public class BlackJack : MonoBehaviour
                     winnings += handWager * 2;
                     losses += -handWager;
                 }
-                else if((playerBust && (!Shop.instance.CheckSkill(Shop.Skills.BUST_PUSH) || !dealerBust)) || (!dealerBust && valueCount[j] > playerValueCount[i]))
+                else if((playerBust && (!Shop.instance.CheckSkill(Shop.Skills.BUST_PUSH) || !dealerBust)) || (!dealerBust && dealerValues[j] > playerValues[i]))
                 {
                     losses += handWager;
                 }
-                else if(valueCount[j] == playerValueCount[i] || playerBust && dealerBust && Shop.instance.CheckSkill(Shop.Skills.BUST_PUSH))
+                else if(dealerValues[j] == playerValues[i] || playerBust && dealerBust && Shop.instance.CheckSkill(Shop.Skills.BUST_PUSH))
                 {
                     winnings += handWager;
                     losses += 0;
@@ -998,13 +998,13 @@ public class BlackJack : MonoBehaviour
 
     public void WageSlider(float wager)
     {
-        int roundIndicator = 5 * (round + 1); //So that the HP, wages, and items aren't 0 for the first round
-        int venomWager = roundIndicator * venomCharges;
+        int wagerStep = 5 * (round + 1); //So that the HP, wages, and items aren't 0 for the first round
+        int venomWager = wagerStep * venomCharges;
         int wagerMax = Shop.instance.CheckSkill(Shop.Skills.WAGER_INCREASE) ? 40 : 20;
         // The wager is slider times 5 * (round + 1) plus venom, clamped between one unit and 20 or
         // 40 units, both capped at player HP. Example: round 1, slider 3, one charge gives 30 + 10
         // = 40.
-        int newWager = Mathf.Clamp((int)wager * roundIndicator + venomWager, Mathf.Min(roundIndicator + venomWager, playerHP), Mathf.Min(wagerMax * roundIndicator + venomWager, playerHP));
+        int newWager = Mathf.Clamp((int)wager * wagerStep + venomWager, Mathf.Min(wagerStep + venomWager, playerHP), Mathf.Min(wagerMax * wagerStep + venomWager, playerHP));
         initialWager = newWager;
         wagerText.text = initialWager + "";
     }
