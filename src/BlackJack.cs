@@ -987,7 +987,7 @@ public class BlackJack : MonoBehaviour
         float villainChance = 0f;
         if(currentEnemy.skills.HasFlag(Shop.EnemySkills.VILLAIN))
         {
-            villainChance = (float)1 / 3;
+            villainChance = 1f / 3;
         }
         if(currentEnemy.skills.HasFlag(Shop.EnemySkills.TRUE_VILLAIN))
         {
