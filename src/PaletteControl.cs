@@ -68,6 +68,6 @@ public class PaletteControl : MonoBehaviour
             return;
         }
 
-        Camera.main.orthographicSize = 5;
+        Camera.main.orthographicSize = standardHeight;
     }
 }
