@@ -42,13 +42,12 @@ public class Jukebox : MonoBehaviour
 
     public void PlaySong(string name)
     {
-        SongData songData = SongLookup(name);
-        currentSong = songData;
-        audioSource.clip = songData.song;
+        currentSong = SongLookup(name);
+        audioSource.clip = currentSong.song;
         audioSource.time = currentSong.startPoint;
         // The effective volume is the setting times the song's own level, for example 0.5 × 0.5 =
         // 0.25.
-        audioSource.volume = bgmVolume * songData.standardVolume;
+        audioSource.volume = bgmVolume * currentSong.standardVolume;
         audioSource.Play();
     }
 
