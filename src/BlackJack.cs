@@ -364,9 +364,9 @@ public class BlackJack : MonoBehaviour
 
         Card nextCard = deck.DrawCard(faceUp);
 
-        // A hero draw puts the drawn card back on the bottom, then takes the first card from index
+        // A hero draw puts the drawn card back on top, then takes the first card from index
         // 1 onward that fills the gap to highestValue; with none, index 0 is drawn. Example: 21
-        // minus a lowest total of 14 looks for a 7.
+        // minus a highest total of 14 looks for a 7.
         if(isHero)
         {
             deck.deck.Add(nextCard);
